@@ -1,0 +1,28 @@
+using VallaRen.Extensions;
+using VallaRen.Extensions.Log;
+using VallaRen.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace VallaRen.Pages
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class RegisterView : ContentPage
+	{
+        ILogger log = LogManager.GetLogger();
+        public RegisterView ()
+		{
+            try
+            {
+                InitializeComponent();
+                // All XAML bindings on this page, including the three commands and IsBusy, resolve
+                // against this view model.
+                BindingContext = new RegisterViewModel();
+            }
+            catch (System.Exception e)
+            {
+                e.InnerException?.ToString();
+            }
+        }
+	}
+}
