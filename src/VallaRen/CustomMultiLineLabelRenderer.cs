@@ -1,4 +1,5 @@
 using Android.Content;
+using VallaRen;
 using VallaRen.Extensions;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;

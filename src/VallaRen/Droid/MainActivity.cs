@@ -57,7 +57,7 @@ namespace VallaRen.Droid
 
                 // The remote config provider is handed to the shared App, keeping Firebase out of
                 // the cross-platform code.
-                LoadApplication(new Droid.App(batchIdi, new AndroidRemoteConfigProvider()));
+                LoadApplication(new App(batchIdi, new AndroidRemoteConfigProvider()));
 
                 // The notification channel is only created when Play Services is present, since
                 // push delivery depends on it.

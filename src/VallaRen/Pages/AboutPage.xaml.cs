@@ -29,5 +29,11 @@ namespace VallaRen.Pages
         /// Looked up on every read; needs a registered platform IAppVersion.
         /// </summary>
         public string appVersion { get => DependencyService.Get<IAppVersion>().getVersion(); }
+
+        protected override bool OnBackButtonPressed()
+        {
+            App.Instance.MasterMenuPage.ShowPreviousPage();
+            return true;
+        }
      }
 }

@@ -5,11 +5,8 @@ using Xamarin.Forms.Xaml;
 
 using VallaRen.Extensions;
 using VallaRen.Models;
-using VallaRen.Pages.Response;
 using VallaRen.Extensions.Log;
 using VallaRen.ViewModels;
-using VallaRen.Pages.Settings;
-using VallaRen.Pages.Push;
 
 namespace VallaRen.Pages
 {
@@ -51,6 +48,12 @@ namespace VallaRen.Pages
                 MessagingCenter.Unsubscribe<AlertDetailViewModel>(this, "Error");
                 MessagingCenter.Unsubscribe<AlertDetailViewModel>(this, "Dismissed");
             });
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            App.Instance.MasterMenuPage.ShowPreviousPage();
+            return true;
         }
     }
 }

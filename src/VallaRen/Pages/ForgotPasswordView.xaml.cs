@@ -18,5 +18,11 @@ namespace VallaRen.Pages
             // resolves against this view model, so it must expose them.
             BindingContext = new ForgotPasswordViewModel();
         }
+
+        protected override bool OnBackButtonPressed()
+        {
+            App.Instance.MasterMenuPage.ShowPreviousPage();
+            return true;
+        }
     }
 }

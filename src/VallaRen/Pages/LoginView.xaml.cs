@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using VallaRen.Extensions;
 using VallaRen.Extensions.Log;
-using VallaRen.Controls;
-using VallaRen.Extensions.Models;
 using VallaRen.ViewModels;
 
 namespace VallaRen.Pages

@@ -24,5 +24,11 @@ namespace VallaRen.Pages
                 e.InnerException?.ToString();
             }
         }
+
+        protected override bool OnBackButtonPressed()
+        {
+            App.Instance.MasterMenuPage.ShowPreviousPage();
+            return true;
+        }
 	}
 }

@@ -71,10 +71,10 @@ namespace VallaRen.Extensions.Log
                   "log message evaluation caused " + e.GetType().Name + " - log message was \"" + format + "\"";
             }
 
-            // The formatted line is built but not written anywhere.
             var logTest = String.Format(
               "{0:yyyy-MM-dd HH:mm:ss.fffffff} {1} [{2}] {3} {4} {5}",
               DateTime.Now, levelString, Thread.CurrentThread.ManagedThreadId, containingObject.Name, methodName, message);
+            Console.WriteLine(logTest);
         }
     }
 }
