@@ -30,7 +30,7 @@ public class Session
 /// <summary>One user's copy of a sent alert, with the JSON names the app reads.</summary>
 public class Alert
 {
-    [JsonIgnore] public required User Owner { get; init; }
+    [JsonIgnore] public User Owner { get; init; } = null!;
     public int NotificationBatchId { get; init; }
     public string? Company { get; init; }
     public string? Subject { get; init; }
@@ -65,6 +65,7 @@ public static class AlertServer
         var builder = WebApplication.CreateBuilder(args);
         if (builder.Configuration["urls"] == null)
             builder.WebHost.UseUrls("http://localhost:5080");
+        builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
         builder.Services.AddSingleton<AlertStore>();
         var app = builder.Build();
         var store = app.Services.GetRequiredService<AlertStore>();
