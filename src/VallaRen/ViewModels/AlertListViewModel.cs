@@ -56,6 +56,12 @@ namespace VallaRen.ViewModels
             get { return _selectedItem; }
             set
             {
+                // The list's two-way binding hands the same value back while it is being set.
+                if (value == _selectedItem)
+                {
+                    return;
+                }
+
                 SetProperty(ref _selectedItem, value, "SelectedItem");
                 if (value != null)
                 {
