@@ -14,7 +14,6 @@ using VallaRen.Configuration;
 using VallaRen.Droid;
 using VallaRen.Extensions;
 using VallaRen.Pages;
-using VallaRen.Services;
 using VallaRen.ViewModels;
 using Xamarin.Forms;
 using Xunit;
@@ -87,9 +86,16 @@ namespace VallaRen.Tests
 
         record SentAlert(int NotificationBatchId);
 
-        /// <summary>Signs in without the app, leaving a stored token as an earlier session would.</summary>
-        protected static void StoreSession(string email) =>
-            Assert.True(AsyncHelpers.RunSync(() => new APIServices().LoginAsync(email, Password)).Succeeded);
+        /// <summary>Signs in without the app and stores the token as an earlier launch would have.</summary>
+        protected static void StoreSession(string email)
+        {
+            var answer = http.PostAsJsonAsync("api/account/login", new { email, password = Password }).Result;
+            var session = answer.EnsureSuccessStatusCode().Content.ReadFromJsonAsync<StoredSession>().Result;
+            Settings.AccessToken = session.AccessToken;
+            Settings.AccessTokenExpirationDate = session.ExpiresUtc;
+        }
+
+        record StoredSession(string AccessToken, DateTime ExpiresUtc);
 
         protected static async Task SignInAsync(string email, string password = Password)
         {

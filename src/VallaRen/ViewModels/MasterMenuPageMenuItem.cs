@@ -11,10 +11,5 @@ namespace VallaRen.ViewModels
         public string Title { get; set; }
         public ImageSource IconSource { get; set; }
         public Type TargetType { get; set; }
-
-        public override string ToString()
-        {
-            return Title;
-        }
     }
 }
