@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Threading.Tasks;
 using Firebase.Messaging;
@@ -74,6 +75,8 @@ namespace VallaRen.Tests
         public void OpeningAnAlertShowsItAndMarksItRead()
         {
             var batchId = LaunchSignedIn("Drill").Single();
+            var replaced = new List<object>();
+            List.Items.CollectionChanged += (_, e) => replaced.AddRange(e.Action == NotifyCollectionChangedAction.Replace ? e.NewItems.Cast<object>() : new object[0]);
 
             List.SelectedItem = Listed(batchId);
 
@@ -85,6 +88,7 @@ namespace VallaRen.Tests
             Assert.True(detail.IsAwaitingResponse);
             Assert.True(ServerAlert(account.Email, batchId).MessageRead);
             Assert.Equal(0.6, Listed(batchId).AlertOpacity);
+            Assert.Same(Listed(batchId), Assert.Single(replaced));
 
             Assert.True(Shown.SendBackButtonPressed());
             Assert.IsType<AlertList>(Shown);
