@@ -29,8 +29,8 @@ namespace VallaRen
                 Log.Debug(TAG, "From: " + message.From);
 
                 // Data messages are read first; the key match ignores case, and missing keys stay
-                // empty strings.
-                if (message.Data != null)
+                // empty strings. A notification message comes with an empty data map.
+                if (message.Data != null && message.Data.Count > 0)
                 {
                     string messageBody = string.Empty;
                     string messageTitle = string.Empty;
@@ -82,7 +82,7 @@ namespace VallaRen
             }
             catch (System.Exception ex)
             {
-                var test = ex.InnerException?.ToString();
+                Log.Error(TAG, "Error in OnMessageReceived(): " + ex);
             }
         }
         // Overload for messages with custom data; the first dictionary value is sent as the batch

@@ -47,7 +47,8 @@ namespace Firebase.Messaging
         public RemoteMessage(string from, IDictionary<string, string> data, Notification notification = null)
         {
             From = from;
-            Data = data;
+            // As on a device, a message without a data payload has an empty map, not null.
+            Data = data ?? new Dictionary<string, string>();
             this.notification = notification;
         }
 

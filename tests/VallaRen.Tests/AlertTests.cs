@@ -69,6 +69,10 @@ namespace VallaRen.Tests
             Assert.Null(ServerAlert(account.Email, batchIds[1]));
             Assert.Equal(new[] { batchIds[0] }, List.Items.Select(a => a.BatchId));
             Assert.IsType<AlertList>(Shown);
+
+            await Assert.ThrowsAsync<System.InvalidOperationException>(() => Menu.ShowLoadingPageAsync("Deleting", () => throw new System.InvalidOperationException()));
+            Assert.IsType<AlertList>(Shown);
+            Assert.True(Menu.IsGestureEnabled);
         }
 
         [Fact]

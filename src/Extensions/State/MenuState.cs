@@ -254,8 +254,7 @@ namespace Extensions.State
             log.trace("done");
         }
         /// <summary>
-        /// Shows the busy page, waits for the process, then pops it; if the process throws, the pop
-        /// is skipped and the busy page stays on top.
+        /// Shows the busy page, waits for the process, then pops it, also when the process throws.
         /// </summary>
         public async Task PresentLoadingPageImplAsync(INavigationManager navigationManager, string title, Func<Task> process)
         {
@@ -266,11 +265,17 @@ namespace Extensions.State
             log.trace("navigating");
             navigationManager.Navigate();
             // Navigate is called before awaiting so the busy page is visible while the work runs.
-            await x.RunProcessAsync();
-            log.trace("on loading page");
-            navigationManager.PopPage();
-            navigationManager.PopState();
-            navigationManager.Navigate();
+            try
+            {
+                await x.RunProcessAsync();
+            }
+            finally
+            {
+                log.trace("on loading page");
+                navigationManager.PopPage();
+                navigationManager.PopState();
+                navigationManager.Navigate();
+            }
             log.trace("done");
         }
         public void PresentRegistrationImpl(INavigationManager navigationManager)
@@ -308,8 +313,7 @@ namespace Extensions.State
             log.trace("done");
         }
         /// <summary>
-        /// Resets the page to login but pushes the state rather than resetting it, so the state
-        /// stack ends one deeper than the page stack.
+        /// Resets the page and the state together, so both stacks hold the login entry alone.
         /// </summary>
         public void ProcessLoginPushMessageImpl(INavigationManager navigationManager, int batchId)
         {
@@ -317,7 +321,7 @@ namespace Extensions.State
             // The batch is stored so it can be shown after the user logs in.
             navigationManager.SetPushMessageBatchId(batchId);
             navigationManager.ResetPage(navigationManager.GetLoginPage());
-            navigationManager.PushState(MenuStateBase.PushMessageLoginMenuState);
+            navigationManager.ResetState(MenuStateBase.PushMessageLoginMenuState);
             log.trace("navigating");
             navigationManager.Navigate();
             log.trace("done");

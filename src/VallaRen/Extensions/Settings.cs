@@ -5,8 +5,8 @@ using Plugin.Settings.Abstractions;
 namespace VallaRen.Extensions
 {
     /// <summary>
-    /// Static facade over the Plugin.Settings store; every property reads and writes the device's
-    /// persisted key/value settings, so renaming a key loses the stored value.
+    /// Static facade over the Plugin.Settings store; every property but Password reads and writes
+    /// the device's persisted key/value settings, so renaming a key loses the stored value.
     /// </summary>
     public static class Settings
     {
@@ -36,10 +36,13 @@ namespace VallaRen.Extensions
             set => AppSettings.AddOrUpdateValue(nameof(UserName), value);
         }
 
+        // The password is kept for this run alone and never written to the device's settings.
+        private static string password = string.Empty;
+
         public static string Password
         {
-            get => AppSettings.GetValueOrDefault(nameof(Password), string.Empty);
-            set => AppSettings.AddOrUpdateValue(nameof(Password), value);
+            get => password;
+            set => password = value;
         }
 
         public static string AccessToken

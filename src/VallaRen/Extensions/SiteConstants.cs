@@ -36,9 +36,9 @@ namespace VallaRen.Extensions
         public static readonly Color ui_primary_light_70 = Color.FromHex("B3FFFFFF");
         public static readonly Color ui_primary_light_60 = Color.FromHex("99FFFFFF");
         /// <summary>
-        /// 33 alpha is 51 of 255, about 20% opacity, not the 50% the name suggests.
+        /// 80 alpha is 128 of 255, about 50% opacity.
         /// </summary>
-        public static readonly Color ui_primary_light_50 = Color.FromHex("33FFFFFF");
+        public static readonly Color ui_primary_light_50 = Color.FromHex("80FFFFFF");
         /// <summary>
         /// 4D alpha is 77 of 255, about 30% opacity.
         /// </summary>
@@ -47,7 +47,7 @@ namespace VallaRen.Extensions
         public static readonly Color ui_primary_dark_80 = Color.FromHex("CC000000");
         public static readonly Color ui_primary_dark_70 = Color.FromHex("B3000000");
         public static readonly Color ui_primary_dark_60 = Color.FromHex("99000000");
-        public static readonly Color ui_primary_dark_50 = Color.FromHex("33000000");
+        public static readonly Color ui_primary_dark_50 = Color.FromHex("80000000");
         public static readonly Color ui_primary_dark_30 = Color.FromHex("4D000000");
         public static readonly Color ui_neutral_light = Color.FromHex("FFCCC2C7");
         public static readonly Color ui_neutral_dark = Color.FromHex("FF4D4D4D");

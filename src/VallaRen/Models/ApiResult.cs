@@ -5,6 +5,7 @@ namespace VallaRen.Models {
     public bool Succeeded { get; private set; }
     public ApiResult(T result) {
       Result = result;
+      Succeeded = true;
     }
     /// <summary>
     /// Success means there is no error text, and a null, empty or whitespace message counts as

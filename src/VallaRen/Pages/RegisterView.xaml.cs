@@ -21,7 +21,7 @@ namespace VallaRen.Pages
             }
             catch (System.Exception e)
             {
-                e.InnerException?.ToString();
+                log.error("Error in RegisterView(): {0}", e);
             }
         }
 
