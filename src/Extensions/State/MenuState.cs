@@ -178,15 +178,15 @@ namespace Extensions.State
             log.trace("done");
         }
         /// <summary>
-        /// The page is cast to AlertDetail and its view model to AlertDetailViewModel; another page
-        /// type throws InvalidCastException.
+        /// The page's view model is cast to AlertDetailViewModel; another view model type throws
+        /// InvalidCastException.
         /// </summary>
         public void PresentAlertDetailAlertListImpl(INavigationManager navigationManager, AlertMessage alertDetail)
         {
             log.trace("present alert detail from alert list page");
-            var x = (AlertDetail)navigationManager.GetAlertDetailPage(alertDetail);
-            ((AlertDetailViewModel)x.BindingContext).MarkRead();
-            navigationManager.PushPage(x);
+            var alertDetailPage = navigationManager.GetAlertDetailPage(alertDetail);
+            ((AlertDetailViewModel)alertDetailPage.BindingContext).MarkRead();
+            navigationManager.PushPage(alertDetailPage);
             navigationManager.PushState(MenuStateBase.AlertDetailMenuState);
             log.trace("navigating");
             navigationManager.Navigate();
@@ -259,15 +259,15 @@ namespace Extensions.State
         public async Task PresentLoadingPageImplAsync(INavigationManager navigationManager, string title, Func<Task> process)
         {
             log.trace("present alert detail from alert list page");
-            var x = (LoadingPage)navigationManager.GetLoadingPage(title, process);
-            navigationManager.PushPage(x);
+            var loadingPage = (LoadingPage)navigationManager.GetLoadingPage(title, process);
+            navigationManager.PushPage(loadingPage);
             navigationManager.PushState(MenuStateBase.LoadingPageMenuState);
             log.trace("navigating");
             navigationManager.Navigate();
             // Navigate is called before awaiting so the busy page is visible while the work runs.
             try
             {
-                await x.RunProcessAsync();
+                await loadingPage.RunProcessAsync();
             }
             finally
             {
