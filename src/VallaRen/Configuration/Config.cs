@@ -136,9 +136,7 @@ namespace VallaRen.Configuration
         /// </summary>
         public void UpdateRemoteConfig()
         {
-            int cacheExpirationSeconds = CacheExpirationSeconds;
-
-            this.remoteConfigProvider.FetchAndActivate(cacheExpirationSeconds);
+            this.remoteConfigProvider.FetchAndActivate(CacheExpirationSeconds);
         }
     }
 }

@@ -34,8 +34,7 @@ namespace VallaRen.Extensions.Log
     public interface LoggerCore
     {
         /// <summary>
-        /// Presumably messages below this level are dropped, though the shown code does not confirm
-        /// it.
+        /// Messages below this level are dropped.
         /// </summary>
         Level Threshold { get; set; }
         void log(System.Type containingObject, string methodName, Level level, string format, params object[] args);

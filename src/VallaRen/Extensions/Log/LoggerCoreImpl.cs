@@ -71,10 +71,10 @@ namespace VallaRen.Extensions.Log
                   "log message evaluation caused " + e.GetType().Name + " - log message was \"" + format + "\"";
             }
 
-            var logTest = String.Format(
+            var logLine = String.Format(
               "{0:yyyy-MM-dd HH:mm:ss.fffffff} {1} [{2}] {3} {4} {5}",
               DateTime.Now, levelString, Thread.CurrentThread.ManagedThreadId, containingObject.Name, methodName, message);
-            Console.WriteLine(logTest);
+            Console.WriteLine(logLine);
         }
     }
 }

@@ -19,46 +19,40 @@ namespace VallaRen.Extensions.Log
 
         public void debug(string format, params object[] args)
         {
-            var level = Level.Debug;
             // Frame 1 is the method that called this logging method; inlining or wrapping this
             // call would shift it and report the wrong name.
             var methodName = new StackTrace().GetFrame(1).GetMethod().Name;
-            loggerCore.log(containingObject, methodName, level, format, args);
+            loggerCore.log(containingObject, methodName, Level.Debug, format, args);
         }
 
         public void error(string format, params object[] args)
         {
-            var level = Level.Error;
             var methodName = new StackTrace().GetFrame(1).GetMethod().Name;
-            loggerCore.log(containingObject, methodName, level, format, args);
+            loggerCore.log(containingObject, methodName, Level.Error, format, args);
         }
 
         public void fatal(string format, params object[] args)
         {
-            var level = Level.Fatal;
             var methodName = new StackTrace().GetFrame(1).GetMethod().Name;
-            loggerCore.log(containingObject, methodName, level, format, args);
+            loggerCore.log(containingObject, methodName, Level.Fatal, format, args);
         }
 
         public void info(string format, params object[] args)
         {
-            var level = Level.Info;
             var methodName = new StackTrace().GetFrame(1).GetMethod().Name;
-            loggerCore.log(containingObject, methodName, level, format, args);
+            loggerCore.log(containingObject, methodName, Level.Info, format, args);
         }
 
         public void trace(string format, params object[] args)
         {
-            var level = Level.Trace;
             var methodName = new StackTrace().GetFrame(1).GetMethod().Name;
-            loggerCore.log(containingObject, methodName, level, format, args);
+            loggerCore.log(containingObject, methodName, Level.Trace, format, args);
         }
 
         public void warn(string format, params object[] args)
         {
-            var level = Level.Warn;
             var methodName = new StackTrace().GetFrame(1).GetMethod().Name;
-            loggerCore.log(containingObject, methodName, level, format, args);
+            loggerCore.log(containingObject, methodName, Level.Warn, format, args);
         }
     }
 
