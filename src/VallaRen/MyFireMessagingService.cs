@@ -94,7 +94,7 @@ namespace VallaRen
             // If the SDK string does not parse, version stays 0 and the pre-channel builder is
             // used.
             int.TryParse(Build.VERSION.Sdk, out var version);
-            if (version < 26)
+            if (version < (int)BuildVersionCodes.O)
             {
                 builder = new Notification.Builder(this);
             }
@@ -138,7 +138,7 @@ namespace VallaRen
             NotificationManager notificationManager = (NotificationManager)GetSystemService(NotificationService);
             Notification.Builder builder;
             int.TryParse(Build.VERSION.Sdk, out var version);
-            if (version < 26)
+            if (version < (int)BuildVersionCodes.O)
             {
                 builder = new Notification.Builder(this);
             }
