@@ -207,7 +207,6 @@ namespace VallaRen.Pages
                 catch (Exception ex)
                 {
                     log.error("Exception while processing selection event", ex);
-                    ex.InnerException?.ToString();
                 }
             }
             log.debug("OnItemSelected()");
