@@ -49,20 +49,20 @@ namespace VallaRen.Models
                     {
                         // ConvertTimeFromUtc throws if the value's Kind is Local; an Unspecified
                         // Kind is treated as UTC.
-                        DateTime utctime = (DateTime)CreatedAt;
+                        DateTime utcTime = (DateTime)CreatedAt;
                         TimeZoneInfo zone = TimeZoneInfo.Local;
-                        DateTime lctime = TimeZoneInfo.ConvertTimeFromUtc(utctime, zone);
+                        DateTime localTime = TimeZoneInfo.ConvertTimeFromUtc(utcTime, zone);
                         // Local calendar days decide this. A message from 23:50 the day before
                         // shows "Yesterday", one from today shows a short time, and anything else
                         // shows a short date.
-                        if (DateTime.Today - lctime.Date == TimeSpan.FromDays(1))
+                        if (DateTime.Today - localTime.Date == TimeSpan.FromDays(1))
                         {
                             messageCreated = "Yesterday";
                         }
-                        else if (lctime.Date == DateTime.Now.Date)
-                            messageCreated = lctime.ToString("t");
+                        else if (localTime.Date == DateTime.Now.Date)
+                            messageCreated = localTime.ToString("t");
                         else
-                            messageCreated = lctime.ToString("d");
+                            messageCreated = localTime.ToString("d");
                     }
                 }
 
